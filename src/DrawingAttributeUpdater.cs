@@ -550,6 +550,51 @@ partial class DrawingAttributeUpdater
     }
 
     #region SET_TARGET_ATTRIBUTE_IN_DRAWING
+    private object setTargetInDrawing(Drawing drawing, Model model, DrawingTypes drawingType, SourceAttributes sAtt,
+        string textFrom, TargetAttributes tAtt, ParserInp.TargetTypes targetType, string textTo, int maxPos, int pos)
+    {
+        this.drawing = drawing;
+
+        // A single-part drawing shows its part, the other drawings an assembly or cast unit and its
+        // main part; a GA drawing shows neither.
+        ModelObject shown = null;
+        if (drawing is SinglePartDrawing)
+            shown = model.SelectModelObject(((SinglePartDrawing)drawing).PartIdentifier);
+        else if (drawing is AssemblyDrawing)
+            shown = model.SelectModelObject(((AssemblyDrawing)drawing).AssemblyIdentifier);
+        else if (drawing is CastUnitDrawing)
+            shown = model.SelectModelObject(((CastUnitDrawing)drawing).CastUnitIdentifier);
+
+        Part part = shown as Part;
+        Assembly assembly = shown as Assembly;
+        if (part != null)
+            assembly = part.GetAssembly();
+        else if (assembly != null)
+            part = assembly.GetMainPart() as Part;
+
+        object value = null;
+        if (sAtt <= SourceAttributes.PART_UDA)
+        {
+            if (part != null)
+                value = getPartAttribute(part, sAtt, textFrom);
+        }
+        else if (sAtt <= SourceAttributes.ASSEMBLY_UDA)
+        {
+            if (assembly != null)
+                value = getAssemblyAttribute(assembly, sAtt, textFrom);
+        }
+        else if (sAtt <= SourceAttributes.PROJECT_UDA)
+            value = getProjectAttribute(model.GetProjectInfo(), sAtt, textFrom);
+        else
+            value = getDrawingAttribute(sAtt, textFrom, maxPos, pos);
+
+        // While the entries of an advanced row are read, only their joined text is written.
+        if (value != null && sourceAttributeData != SourceAttributes.ADVANCED_INPUT)
+            writeTargetAttribute(drawing, targetType, tAtt, textTo, value);
+
+        return value;
+    }
+
     private void writeTargetAttribute(Drawing drawing, ParserInp.TargetTypes targetTypeData,
             TargetAttributes tAtt, string attributeName, object value)
     {

@@ -3,20 +3,8 @@ using System.ComponentModel.Design;
 
 using Tekla.Structures;
 using Tekla.Structures.Drawing;
-using Tekla.Structures.Dialog;
-using Tekla.Structures.Dialog.UIControls;
-using Tekla.Structures.Model.UI;
 using Tekla.Structures.Model;
-using Tekla.Structures.Filtering;
-using Tekla.Structures.Filtering.Categories;
-using Tekla.Structures.ModelInternal;
-using Tekla.Structures.Catalogs;
-using Tekla.Structures.Datatype;
-using Tekla.Structures.Geometry3d;
-using gll = Tekla.Structures.Geometry3d.Line;
-using Point = Tekla.Structures.Geometry3d.Point;
 using TeklaChModel = Tekla.Structures.Model;
-using T3D = Tekla.Structures.Geometry3d;
 
 
     
@@ -86,6 +74,33 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018
         TITLE2,
         TITLE3,
         UDA
+    }
+
+    /// <summary>
+    /// Which kind of drawing a run changes; ALL_TYPES changes every kind.
+    /// </summary>
+    public enum DrawingTypes
+    {
+        ALL_TYPES,
+        ASSEMBLY_DRAWINGS,
+        CASTUNITPART_DRAWINGS,
+        SINGLEPART_DRAWINGS,
+        GENERAL_ARRANGEMENT_DRAWINGS
+    }
+
+    public static class ParserInp
+    {
+        /// <summary>
+        /// How the copied value is written into the drawing field.
+        /// </summary>
+        public enum TargetTypes
+        {
+            STRING,
+            INTEGER,
+            OPTION,
+            FLOAT,
+            DATE
+        }
     }
     #endregion
 }
