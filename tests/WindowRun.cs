@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -42,10 +41,19 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018.Tests
         public void AddRow(string source, string from, string target, string type, string to, params string[] entries)
         {
             DataGridView rows = Find<DataGridView>("rowsGrid");
-            DataGridViewRow row = rows.Rows[rows.Rows.Add(source, from, target, type, to)];
-            rows.CurrentCell = row.Cells[0];
+            DataGridView entriesGrid = Find<DataGridView>("entriesGrid");
+            Find<Button>("addRowButton").PerformClick();
+            // The cell that a new row puts into edit is left before the row is filled.
+            rows.CurrentCell = null;
+            DataGridViewRow row = rows.Rows[rows.Rows.Count - 1];
+            row.SetValues(source, from, target, type, to);
+            rows.CurrentCell = row.Cells[1];
             for (int i = 0; i < entries.Length; i += 2)
-                ((DataTable)Find<DataGridView>("entriesGrid").DataSource).Rows.Add(entries[i], entries[i + 1]);
+            {
+                Find<Button>("addEntryButton").PerformClick();
+                entriesGrid.CurrentCell = null;
+                entriesGrid.Rows[entriesGrid.Rows.Count - 1].SetValues(entries[i], entries[i + 1]);
+            }
         }
 
         public XDocument Start()

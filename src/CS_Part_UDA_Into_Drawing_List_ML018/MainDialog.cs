@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Data;
 using System.Windows.Forms;
 using Tekla.Structures.Drawing;
 using cs_net_lib;
@@ -20,6 +19,7 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018
         private readonly CSLocalization csLocalization = new CSLocalization();
         private readonly BackgroundWorker worker = new BackgroundWorker();
         private DrawingAttributeUpdater updater;
+        private DataGridViewRow entriesRow;
 
         private DataGridView rowsGrid;
         private DataGridView entriesGrid;
@@ -36,9 +36,9 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018
         public MainDialog()
         {
             Text = "Part UDA into drawing list";
-            ClientSize = new System.Drawing.Size(760, 470);
+            ClientSize = new System.Drawing.Size(760, 500);
 
-            rowsGrid = add(new DataGridView(), "rowsGrid", 10, 10, 740, 180, null);
+            rowsGrid = grid("rowsGrid", 10, 170, "addRowButton", "Add row");
             rowsGrid.Columns.Add(comboColumn("Source", typeof(SourceAttributes)));
             rowsGrid.Columns.Add("From", "From text");
             rowsGrid.Columns.Add(comboColumn("Target", typeof(TargetAttributes)));
@@ -46,30 +46,27 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018
             rowsGrid.Columns.Add("To", "To text");
             rowsGrid.CurrentCellChanged += rowsGrid_CurrentCellChanged;
 
-            add(new Label(), "entriesLabel", 10, 196, 740, 20, "Entries of the selected ADVANCED_INPUT row:");
-            entriesGrid = add(new DataGridView(), "entriesGrid", 10, 218, 740, 110, null);
-            entriesGrid.AutoGenerateColumns = false;
+            add(new Label(), "entriesLabel", 10, 222, 740, 20, "Entries of the selected ADVANCED_INPUT row:");
+            entriesGrid = grid("entriesGrid", 244, 90, "addEntryButton", "Add entry");
             entriesGrid.Columns.Add(comboColumn("Source", typeof(SourceAttributes)));
             entriesGrid.Columns.Add("Text", "Text");
-            entriesGrid.Columns[0].DataPropertyName = "Source";
-            entriesGrid.Columns[1].DataPropertyName = "Text";
 
-            add(new Label(), "drawingTypeLabel", 10, 342, 95, 20, "Drawing type:");
-            drawingTypeBox = add(new ComboBox(), "drawingTypeBox", 110, 338, 230, 24, null);
+            add(new Label(), "drawingTypeLabel", 10, 372, 95, 20, "Drawing type:");
+            drawingTypeBox = add(new ComboBox(), "drawingTypeBox", 110, 368, 230, 24, null);
             drawingTypeBox.DropDownStyle = ComboBoxStyle.DropDownList;
             foreach (DrawingTypes drawingType in Enum.GetValues(typeof(DrawingTypes)))
                 drawingTypeBox.Items.Add(drawingType);
             drawingTypeBox.SelectedIndex = 0;
-            fromOriginalPartBox = add(new CheckBox(), "fromOriginalPartBox", 360, 338, 200, 24, "From original part");
+            fromOriginalPartBox = add(new CheckBox(), "fromOriginalPartBox", 360, 368, 200, 24, "From original part");
 
-            progressBar = add(new ProgressBar(), "progressBar", 10, 372, 740, 22, null);
-            drawingNameLabel = add(new Label(), "drawingNameLabel", 10, 402, 600, 20, string.Empty);
-            countLabel = add(new Label(), "countLabel", countLabelLeft, 402, 70, 20, string.Empty);
+            progressBar = add(new ProgressBar(), "progressBar", 10, 402, 740, 22, null);
+            drawingNameLabel = add(new Label(), "drawingNameLabel", 10, 432, 600, 20, string.Empty);
+            countLabel = add(new Label(), "countLabel", countLabelLeft, 432, 70, 20, string.Empty);
             countLabel.AutoSize = true;
 
-            startButton = add(new Button(), "startButton", 594, 434, 75, 26, "Start");
+            startButton = add(new Button(), "startButton", 594, 464, 75, 26, "Start");
             startButton.Click += startButton_Click;
-            cancelButton = add(new Button(), "cancelButton", 675, 434, 75, 26, "Cancel");
+            cancelButton = add(new Button(), "cancelButton", 675, 464, 75, 26, "Cancel");
             cancelButton.Click += cancelButton_Click;
 
             worker.WorkerReportsProgress = true;
@@ -87,6 +84,18 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018
                 control.Text = text;
             Controls.Add(control);
             return control;
+        }
+
+        /// <summary>
+        /// A grid whose rows are added with the button under it.
+        /// </summary>
+        private DataGridView grid(string name, int top, int height, string buttonName, string buttonText)
+        {
+            DataGridView grid = add(new DataGridView(), name, 10, top, 740, height, null);
+            grid.AllowUserToAddRows = false;
+            grid.EditMode = DataGridViewEditMode.EditOnEnter;
+            add(new Button(), buttonName, 10, top + height + 4, 90, 26, buttonText).Click += (sender, e) => grid.Rows.Add();
+            return grid;
         }
 
         private static DataGridViewComboBoxColumn comboColumn(string header, Type enumType)
@@ -108,26 +117,42 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018
 
         #region events
         /// <summary>
-        /// Shows the entries of the row that has the focus; each row keeps its own.
+        /// Shows the entries of the row that has the focus; each row keeps its own in its Tag.
         /// </summary>
         private void rowsGrid_CurrentCellChanged(object sender, EventArgs e)
         {
-            DataGridViewRow row = rowsGrid.CurrentRow;
-            if (row == null)
+            if (rowsGrid.CurrentRow == entriesRow)
                 return;
 
-            if (row.Tag == null)
+            keepEntries();
+            entriesRow = rowsGrid.CurrentRow;
+            entriesGrid.Rows.Clear();
+            if (entriesRow != null && entriesRow.Tag != null)
             {
-                DataTable entries = new DataTable();
-                entries.Columns.Add("Source");
-                entries.Columns.Add("Text");
-                row.Tag = entries;
+                foreach (string[] entry in (List<string[]>)entriesRow.Tag)
+                    entriesGrid.Rows.Add(entry);
             }
-            entriesGrid.DataSource = row.Tag;
+        }
+
+        private void keepEntries()
+        {
+            if (entriesRow == null)
+                return;
+
+            List<string[]> entries = new List<string[]>();
+            foreach (DataGridViewRow entry in entriesGrid.Rows)
+            {
+                if (!entry.IsNewRow)
+                    entries.Add(new[] { (string)entry.Cells[0].Value, (string)entry.Cells[1].Value });
+            }
+            entriesRow.Tag = entries;
         }
 
         private void startButton_Click(object sender, EventArgs e)
         {
+            rowsGrid.EndEdit();
+            entriesGrid.EndEdit();
+            keepEntries();
             List<DialogData> dialogDatas = new List<DialogData>();
 
             foreach (DataGridViewRow row in rowsGrid.Rows)
@@ -144,13 +169,12 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018
                 dialogData.drawingType = (DrawingTypes)drawingTypeBox.SelectedItem;
                 dialogData.fromOriginalPart = fromOriginalPartBox.Checked;
 
-                DataTable entries = row.Tag as DataTable;
-                if (entries != null)
+                if (row.Tag != null)
                 {
-                    foreach (DataRow entry in entries.Rows)
+                    foreach (string[] entry in (List<string[]>)row.Tag)
                     {
                         dialogData.sourceAttributes.Add(parse<SourceAttributes>(entry[0]));
-                        dialogData.textInputs.Add(Convert.ToString(entry[1]));
+                        dialogData.textInputs.Add(entry[1] ?? string.Empty);
                     }
                 }
                 dialogDatas.Add(dialogData);
@@ -165,7 +189,7 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018
 
         private static T parse<T>(object value)
         {
-            return value == null || value is DBNull ? default(T) : (T)Enum.Parse(typeof(T), value.ToString());
+            return string.IsNullOrEmpty(value as string) ? default(T) : (T)Enum.Parse(typeof(T), (string)value);
         }
 
         private void cancelButton_Click(object sender, EventArgs e)
