@@ -120,9 +120,12 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018.Tests
             {
                 run.AddRow("ADVANCED_INPUT", "", "NAME", "STRING", "",
                     "ASSEMBLY_PREFIX", "", "USER_INPUT", "-", "DRAWING_COUNTER", "1");
+                // "7x" is no whole number: the entries' own values are not written either.
+                run.AddRow("ADVANCED_INPUT", "", "TITLE1", "INTEGER", "", "USER_INPUT", "7", "USER_INPUT", "x");
                 XDocument model = run.Start();
 
                 Assert.Equal(new[] { "C-1", "R-2", "W-3", "C-4", "-5" }, selected.Select(d => WindowRun.Field(model, d, "Name")));
+                Assert.All(selected, d => Assert.Equal("", WindowRun.Field(model, d, "Title1")));
             }
         }
 
