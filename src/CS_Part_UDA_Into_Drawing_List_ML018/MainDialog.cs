@@ -141,10 +141,7 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018
 
             List<string[]> entries = new List<string[]>();
             foreach (DataGridViewRow entry in entriesGrid.Rows)
-            {
-                if (!entry.IsNewRow)
-                    entries.Add(new[] { (string)entry.Cells[0].Value, (string)entry.Cells[1].Value });
-            }
+                entries.Add(new[] { (string)entry.Cells[0].Value, (string)entry.Cells[1].Value });
             entriesRow.Tag = entries;
         }
 
@@ -157,9 +154,6 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018
 
             foreach (DataGridViewRow row in rowsGrid.Rows)
             {
-                if (row.IsNewRow)
-                    continue;
-
                 DialogData dialogData = new DialogData();
                 dialogData.sourceAttribute = parse<SourceAttributes>(row.Cells[0].Value);
                 dialogData.textBoxFrom = Convert.ToString(row.Cells[1].Value);
@@ -183,7 +177,6 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018
             updater = new DrawingAttributeUpdater(new DrawingHandler(), dialogDatas, csLocalization);
             updater.Dialog = this;
             startButton.Enabled = false;
-            progressBar.Value = 0;
             worker.RunWorkerAsync();
         }
 
