@@ -101,6 +101,8 @@ partial class DrawingAttributeUpdater
         from_orig_part = dialogDatas[0].fromOriginalPart;
         exportingDrawingType = dialogDatas[0].drawingType;
 
+        // The filter reports each drawing that it skips, so the count must already be known.
+        drawingnumber = drawings.Count;
         filterDrawingTypes(ref drawings);
 
         drawingnumber = drawings.Count;
@@ -459,9 +461,9 @@ partial class DrawingAttributeUpdater
                 }
             }
 
-            // The main part is the part with the smallest value of the user property; starting at
-            // Int32.MaxValue means any set value wins. Parts with equal values keep the first one
-            // found.
+            // The main part is the part of the given part's assembly with the smallest value of the
+            // user property; starting at Int32.MaxValue means any set value wins. Parts with equal
+            // values keep the first one found.
             int mainUserPropertyValue = Int32.MaxValue;
 
             // Reset per call so that, for each lookup, only the first part missing the property is
@@ -470,6 +472,9 @@ partial class DrawingAttributeUpdater
 
             foreach (Part p in mainPartList)
             {
+                if (p.GetAssembly().Identifier.ID != part.GetAssembly().Identifier.ID)
+                    continue;
+
                 p.Select();
 
                 int beamNumberValue = Int32.MaxValue;

@@ -238,8 +238,9 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018.Tests
                 run.AddRow("PART_NAME", "", "TITLE1", "STRING", "");
                 XDocument model = run.Start();
 
-                // Beam 21 carries the smallest value; the panel of cast unit 3 lacks the UDA.
-                Assert.Equal(new[] { "RAFTER", "RAFTER", "PANEL", "RAFTER", "" }, selected.Select(d => WindowRun.Field(model, d, "Title1")));
+                // Each assembly's part with the smallest value: the haunch in the rafter's assembly;
+                // the panel of cast unit 3 lacks the UDA.
+                Assert.Equal(new[] { "COLUMN", "HAUNCH", "PANEL", "COLUMN", "" }, selected.Select(d => WindowRun.Field(model, d, "Title1")));
                 string message = Assert.Single(run.Messages);
                 Assert.Contains("[C.1]12842W1", message);
                 Assert.Contains("WP1", message);

@@ -22,6 +22,7 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018.Tests
         public readonly MainDialog Dialog;
         public readonly List<string> Messages = new List<string>();
         public DialogResult Answer = DialogResult.Yes;
+        private readonly WindowContext context = new WindowContext();
 
         public WindowRun()
         {
@@ -65,6 +66,8 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018.Tests
                 timer.Tick += answerMessageBoxes;
                 timer.Start();
                 Button start = Find<Button>("startButton");
+                // Set here, as Mono puts its own context in place when a control is made.
+                SynchronizationContext.SetSynchronizationContext(context);
                 start.PerformClick();
                 DateTime end = DateTime.Now.AddSeconds(30);
                 while (!start.Enabled && DateTime.Now < end)
@@ -73,6 +76,8 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018.Tests
                     Thread.Sleep(5);
                 }
             }
+            if (context.Error != null)
+                throw context.Error;
             return XDocument.Load(ModelPath);
         }
 
@@ -84,6 +89,31 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018.Tests
                     .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box))));
                 List<Button> buttons = box.Controls.OfType<Button>().ToList();
                 (buttons.FirstOrDefault(b => b.Text == Answer.ToString()) ?? buttons[0]).PerformClick();
+            }
+        }
+
+        /// <summary>
+        /// Keeps the first exception of the calls that the worker passes to the window's thread,
+        /// which Mono would drop.
+        /// </summary>
+        private sealed class WindowContext : SynchronizationContext
+        {
+            private readonly WindowsFormsSynchronizationContext window = new WindowsFormsSynchronizationContext();
+            public Exception Error;
+
+            public override void Post(SendOrPostCallback callback, object state)
+            {
+                window.Post(s =>
+                {
+                    try
+                    {
+                        callback(s);
+                    }
+                    catch (Exception e)
+                    {
+                        Error = Error ?? e;
+                    }
+                }, state);
             }
         }
 

@@ -197,9 +197,7 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018
 
         private void worker_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
-            // A drawing skipped by the type filter is reported before the drawing count is known,
-            // as a percentage that is not a number; the bar keeps to its range.
-            progressBar.Value = Math.Max(progressBar.Minimum, Math.Min(progressBar.Maximum, e.ProgressPercentage));
+            progressBar.Value = e.ProgressPercentage;
         }
 
         private void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
