@@ -26,7 +26,6 @@ namespace CS_Part_UDA_Into_Drawing_List_ML018.Tests
 
         public WindowRun()
         {
-            SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
             Dialog = new MainDialog();
             Dialog.Show();
         }
