@@ -24,7 +24,7 @@ partial class DrawingAttributeUpdater
 
     private BackgroundWorker aWorker;
 
-    private int sampleInt;
+    private int progressPercent;
     private int counter;
     private double oneStepAmount;
     private List<Drawing> drawings;
@@ -59,7 +59,7 @@ partial class DrawingAttributeUpdater
         drawings = new List<Drawing>();
         this.csLocalization = csLocalization;
         drawingnumber = 0;
-        sampleInt = 0;
+        progressPercent = 0;
         oneStepAmount = 100.0;
         counter = 0;
         this.dialogDatas = dialogData;
@@ -92,7 +92,7 @@ partial class DrawingAttributeUpdater
     public void ProcessDrawings(BackgroundWorker aWorker)
     {
         this.aWorker = aWorker;
-        sampleInt = 0;
+        progressPercent = 0;
 
         // Drawings are collected before the options are read from the first dialog entry. The
         // filter then depends on those options, so this order must be kept.
@@ -363,17 +363,13 @@ partial class DrawingAttributeUpdater
         // for rejected drawings, so they only refresh the label.
         double percentageAmount = oneStepAmount / drawingnumber;
 
-        double tempUpdatePercent = counter * percentageAmount;
-
-        double temp = Math.Round(tempUpdatePercent);
-
-        sampleInt = (int)temp;
+        progressPercent = (int)Math.Round(counter * percentageAmount);
 
         mD.SetExportLabelCount(counter, drawingnumber);
         mD.SetExportLabelDrawingName(csLocalization.GetText(ResourceStrings.LookupString(7880)) +
               ResourceStrings.LookupString(7893) + item.Name);
 
-        aWorker.ReportProgress(sampleInt);
+        aWorker.ReportProgress(progressPercent);
 
         if (incrementCounter)
             counter++;
