@@ -387,10 +387,7 @@ partial class DrawingAttributeUpdater
             // null is returned, and the caller then falls back to the original part.
             if (!part.GetUserProperty(ResourceStrings.LookupString(7896), ref userPropertyValue))
             {
-                string tempPreSig = part.PartNumber.Prefix;
-                int tempStartSig = part.PartNumber.StartNumber;
-
-                string fullItem = tempPreSig + tempStartSig.ToString();
+                string fullItem = part.PartNumber.Prefix + part.PartNumber.StartNumber;
 
                 //Export Error, wrong assemblyMainPart
                 errorMainPartNotSet(drawing, fullItem + ResourceStrings.LookupString(7900) +
@@ -415,45 +412,33 @@ partial class DrawingAttributeUpdater
 
             while (beamEnum.MoveNext())
             {
-                ModelObject mO = beamEnum.Current as ModelObject;
-                if (mO is Part)
-                {
-                    Part p = mO as Part;
+                Part p = beamEnum.Current as Part;
 
-                    if (p != null)
-                    {
-                        mainPartList.Add(p);
-                    }
+                if (p != null)
+                {
+                    mainPartList.Add(p);
                 }
             }
 
             polyBeamEnum.SelectInstances = false;
             while (polyBeamEnum.MoveNext())
             {
-                ModelObject mO = polyBeamEnum.Current as ModelObject;
-                if (mO is Part)
-                {
-                    Part p = mO as Part;
+                Part p = polyBeamEnum.Current as Part;
 
-                    if (p != null)
-                    {
-                        mainPartList.Add(p);
-                    }
+                if (p != null)
+                {
+                    mainPartList.Add(p);
                 }
             }
 
             contourPlateEnum.SelectInstances = false;
             while (contourPlateEnum.MoveNext())
             {
-                ModelObject mO = contourPlateEnum.Current as ModelObject;
-                if (mO is Part)
-                {
-                    Part p = mO as Part;
+                Part p = contourPlateEnum.Current as Part;
 
-                    if (p != null)
-                    {
-                        mainPartList.Add(p);
-                    }
+                if (p != null)
+                {
+                    mainPartList.Add(p);
                 }
             }
 
@@ -487,9 +472,7 @@ partial class DrawingAttributeUpdater
                 {
                     if (!errorNotSetInMainPart)
                     {
-                        string tempPreSig = p.PartNumber.Prefix;
-                        int tempStartSig = p.PartNumber.StartNumber;
-                        string errorDesc = tempPreSig + tempStartSig.ToString() + ResourceStrings.LookupString(7893) +
+                        string errorDesc = p.PartNumber.Prefix + p.PartNumber.StartNumber + ResourceStrings.LookupString(7893) +
                             csLocalization.GetText(ResourceStrings.LookupString(7436));
 
                         errorMainPartNotSet(drawing, errorDesc);
