@@ -823,7 +823,7 @@ partial class DrawingAttributeUpdater
     #endregion
 
     #region GET_DRAWING_ATTRIBUTE
-    private object getProjectAttribute(ProjectInfo projInfo, SourceAttributes sAtt, string test)
+    private object getProjectAttribute(ProjectInfo projInfo, SourceAttributes sAtt, string userPropText)
     {
         object returnValue = null;
 
@@ -877,18 +877,18 @@ partial class DrawingAttributeUpdater
                 // entries from one kind do not leak into the next.
                 if (projInfo.GetDoubleUserProperties(ref values))
                 {
-                    if (values.Count > 0 && values.ContainsKey(test))
+                    if (values.Count > 0 && values.ContainsKey(userPropText))
                     {
-                        returnValue = values[test];
+                        returnValue = values[userPropText];
                         break;
                     }
                 }
                 values = new Hashtable();
                 if (projInfo.GetIntegerUserProperties(ref values))
                 {
-                    if (values.Count > 0 && values.ContainsKey(test))
+                    if (values.Count > 0 && values.ContainsKey(userPropText))
                     {
-                        returnValue = values[test];
+                        returnValue = values[userPropText];
                         break;
                     }
                 }
@@ -897,9 +897,9 @@ partial class DrawingAttributeUpdater
                 {
                     if (values.Count > 0)
                     {
-                        if (values.ContainsKey(test))
+                        if (values.ContainsKey(userPropText))
                         {
-                            returnValue = values[test];
+                            returnValue = values[userPropText];
                             break;
                         }
                     }
@@ -962,84 +962,81 @@ partial class DrawingAttributeUpdater
         return returnValue;
     }
 
-    private object getPartAttribute(Part model, SourceAttributes sAtt, string userPropText)
+    private object getPartAttribute(Part part, SourceAttributes sAtt, string userPropText)
     {
         object returnValue = null;
-
-        bool from_orig_part = this.from_orig_part;
 
         // When the lookup yields nothing, the part passed in is used unchanged.
         if (from_orig_part)
         {
-            Part tempMainPart = locateAssemblyMainPartOrMainPart(model);
+            Part tempMainPart = locateAssemblyMainPartOrMainPart(part);
 
             if (tempMainPart != null)
             {
-                model = tempMainPart;
+                part = tempMainPart;
             }
         }
 
-        model.Select();
+        part.Select();
 
-        ModelObject partModel = model;
         string tempReportString = string.Empty;
 
         switch (sAtt)
         {
             case SourceAttributes.PART_PROFILE:
 
-                if (model.GetReportProperty(ResourceStrings.LookupString(7493), ref tempReportString))
+                if (part.GetReportProperty(ResourceStrings.LookupString(7493), ref tempReportString))
                     returnValue = tempReportString;
 
                 break;
 
             case SourceAttributes.PART_MATERIAL:
 
-                returnValue = model.Material.MaterialString;
+                returnValue = part.Material.MaterialString;
 
                 break;
 
             case SourceAttributes.PART_NAME:
-                returnValue = model.Name;
+                returnValue = part.Name;
 
                 break;
 
             case SourceAttributes.PART_CLASS:
-                returnValue = model.Class;
+                returnValue = part.Class;
 
                 break;
 
             case SourceAttributes.PART_FINISH:
-                returnValue = model.Finish;
+                returnValue = part.Finish;
 
                 break;
 
             case SourceAttributes.PART_PREFIX:
-                returnValue = model.PartNumber.Prefix;
+                returnValue = part.PartNumber.Prefix;
 
                 break;
 
             case SourceAttributes.PART_START_NUMBER:
-                returnValue = model.PartNumber.StartNumber;
+                returnValue = part.PartNumber.StartNumber;
 
                 break;
 
             case SourceAttributes.PART_POSITION_NUMBER:
 
-                if (model.GetReportProperty(ResourceStrings.LookupString(7501), ref tempReportString))
+                if (part.GetReportProperty(ResourceStrings.LookupString(7501), ref tempReportString))
                     returnValue = tempReportString;
 
                 break;
 
             case SourceAttributes.PART_TEMPLATE:
 
-                returnValue = getTemplateAttribute(partModel, userPropText);
+                returnValue = getTemplateAttribute(part, userPropText);
 
                 break;
 
             case SourceAttributes.PART_UDA:
 
-                returnValue = getUserAttribute(partModel, userPropText);
+                returnValue = getUserAttribute(part, userPropText);
 
                 break;
 
@@ -1050,12 +1047,12 @@ partial class DrawingAttributeUpdater
         return returnValue;
     }
 
-    private static object getUserAttribute(ModelObject assem, string userPropText)
+    private static object getUserAttribute(ModelObject modelObject, string userPropText)
     {
         Hashtable userProps = new Hashtable();
         object returnValue = null;
 
-        if (assem.GetAllUserProperties(ref userProps))
+        if (modelObject.GetAllUserProperties(ref userProps))
         {
             if (userProps.Count > 0 && userProps.ContainsKey(userPropText))
             {
@@ -1065,12 +1062,12 @@ partial class DrawingAttributeUpdater
         return returnValue;
     }
 
-    private static object getTemplateAttribute(ModelObject assem, string userPropText)
+    private static object getTemplateAttribute(ModelObject modelObject, string userPropText)
     {
         object returnValue = null;
         string tempReportString = string.Empty;
 
-        assem.GetReportProperty(userPropText, ref tempReportString);
+        modelObject.GetReportProperty(userPropText, ref tempReportString);
 
         // A report property is tried first as a string, then as a double, then as an int. A double
         // that is exactly 0 cannot be told apart from "not found", so it falls through to the int
@@ -1080,7 +1077,7 @@ partial class DrawingAttributeUpdater
             int tempInt = 0;
             double tempDouble = 0.0;
 
-            assem.GetReportProperty(userPropText, ref tempDouble);
+            modelObject.GetReportProperty(userPropText, ref tempDouble);
 
             if (tempDouble != 0)
             {
@@ -1088,7 +1085,7 @@ partial class DrawingAttributeUpdater
                 return returnValue;
             }
 
-            assem.GetReportProperty(userPropText, ref tempInt);
+            modelObject.GetReportProperty(userPropText, ref tempInt);
             returnValue = tempInt;
         }
         else
