@@ -180,7 +180,7 @@ partial class DrawingAttributeUpdater
 
     private void showNumberOfDrawings(int length)
     {
-        int counter = 0;
+        int offset = 0;
 
         switch (length)
         {
@@ -192,8 +192,8 @@ partial class DrawingAttributeUpdater
             case 6:
                 // Shifts the counter label by 10 for each extra digit, up to 6 digits. Counts with
                 // 7 or more digits leave the label where it is.
-                counter += (length - 1) * 10;
-                mD.SetPositionDrawingCounter(counter);
+                offset += (length - 1) * 10;
+                mD.SetPositionDrawingCounter(offset);
                 break;
 
             default:
@@ -490,7 +490,7 @@ partial class DrawingAttributeUpdater
     private void updateDrawing(BackgroundWorker aWorker, Drawing drawingToUpdate,
         int pos, int maxPos)
     {
-        System.Text.StringBuilder advancedInputStringTriple = new System.Text.StringBuilder();
+        System.Text.StringBuilder advancedInputText = new System.Text.StringBuilder();
 
         if (sourceAttributeData != SourceAttributes.ADVANCED_INPUT)
         {
@@ -512,11 +512,11 @@ partial class DrawingAttributeUpdater
 
                 if (data == null)
                 {
-                    advancedInputStringTriple.Append(string.Empty);
+                    advancedInputText.Append(string.Empty);
                     continue;
                 }
 
-                advancedInputStringTriple.Append(data.ToString());
+                advancedInputText.Append(data.ToString());
             }
 
             // The joined text is written as plain user input. The source is then restored to
@@ -525,11 +525,11 @@ partial class DrawingAttributeUpdater
             sourceAttributeData = SourceAttributes.USER_INPUT;
 
             setTargetInDrawing(drawingToUpdate, model, exportingDrawingType, sourceAttributeData,
-            advancedInputStringTriple.ToString(), targetAttributeData, targetTypeData, textInputToData,
+            advancedInputText.ToString(), targetAttributeData, targetTypeData, textInputToData,
             maxPos, pos);
 
             sourceAttributeData = SourceAttributes.ADVANCED_INPUT;
-            advancedInputStringTriple.Clear();
+            advancedInputText.Clear();
         }
     }
 
@@ -1112,17 +1112,11 @@ partial class DrawingAttributeUpdater
 
     public void ShowMessages()
     {
-        int count = errorLog.Length;
-        int count2 = 0;
-
-        int counter2 = writeDrawingError.Length;
-        int counter3 = 0;
-
         string text = string.Empty;
 
         // A message box is shown only when at least one of the two logs has text, with the type
         // errors listed before the main-part errors.
-        if (count > count2 || counter2 > counter3)
+        if (errorLog.Length > 0 || writeDrawingError.Length > 0)
         {
             if (errorLog.Length > 0)
             {
