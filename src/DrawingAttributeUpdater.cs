@@ -171,8 +171,7 @@ partial class DrawingAttributeUpdater
                 return;
             }
 
-            mD.SetProgressControlsForModifyDrawings(mD.CSLocalization.GetText(ResourceStrings.LookupString(7719)),
-              modifyDrawingList.Count, i + 1);
+            mD.SetProgressControlsForModifyDrawings(ErrorLabelText, ModifyMaxValue, i + 1);
 
             modifyDrawingList[i].Modify();
         }
